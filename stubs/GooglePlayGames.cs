@@ -1,0 +1,66 @@
+// Stand-in for the Google Play Games sign-in service: a local user signs in, and the achievement progress
+// reported is kept for LoadAchievements.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames.BasicApi
+{
+	public class PlayGamesClientConfiguration
+	{
+		public class Builder
+		{
+			public Builder RequestEmail() => this;
+			public Builder RequestServerAuthCode(bool forceRefresh) => this;
+			public Builder RequestIdToken() => this;
+			public PlayGamesClientConfiguration Build() => new PlayGamesClientConfiguration();
+		}
+	}
+}
+
+namespace GooglePlayGames
+{
+	public class PlayGamesPlatform : ISocialPlatform, ILocalUser
+	{
+		private readonly Dictionary<string, double> progress = new Dictionary<string, double>();
+
+		public static bool DebugLogEnabled { get; set; }
+
+		public static void InitializeInstance(PlayGamesClientConfiguration configuration) => Debug.Log("PlayGamesPlatform initialized");
+
+		public static PlayGamesPlatform Activate()
+		{
+			var platform = new PlayGamesPlatform();
+			Social.Active = platform;
+			return platform;
+		}
+
+		public ILocalUser localUser => this;
+
+		public void Authenticate(Action<bool> callback) => callback(true);
+
+		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			this.progress[achievementID] = progress;
+			callback(true);
+		}
+
+		public void LoadAchievements(Action<IAchievement[]> callback) =>
+			callback(progress.Select(p => (IAchievement)new Achievement(p.Key, p.Value)).ToArray());
+
+		private class Achievement : IAchievement
+		{
+			public Achievement(string id, double percentCompleted)
+			{
+				this.id = id;
+				this.percentCompleted = percentCompleted;
+			}
+
+			public string id { get; }
+			public double percentCompleted { get; }
+		}
+	}
+}
