@@ -3,6 +3,7 @@ using Firebase.Analytics;
 using GameAnalyticsSDK;
 using Polenter.Serialization;
 using RestSharp;
+using Parameter = Firebase.Analytics.Parameter;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -36,7 +37,7 @@ public class GameController : MonoBehaviour
 	private string persistentPath;
 
 	public AdManager adManager;
-	public Button adButton;
+	public UnityEngine.UI.Button adButton;
 
 	public GameObject adButton2;
 
@@ -420,8 +421,8 @@ public class GameController : MonoBehaviour
 
 	public bool CanPlayerMove()
 	{
-		// Movement is allowed only while the fader is in any state other than Normal.
-		return Global.instance.fader.state == FadeInOut.State.Normal ? false : true;
+		// Movement is allowed only while the fader is Normal, never during a fade.
+		return Global.instance.fader.state == FadeInOut.State.Normal ? true : false;
 	}
 
 	public void OpenShopWindow()

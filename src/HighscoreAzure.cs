@@ -68,9 +68,11 @@ public class Leaderboard : MonoBehaviour {
 	}
 
 	public void QueryItemsByHighscore(){
+		QueryItems (new CustomQuery(string.Empty, "score desc", "101"));
 	}
 
 	public void QueryItemsByTime(){
+		QueryItems (new CustomQuery(string.Empty, "time asc", "101"));
 	}
 	
 	private void QueryItems(CustomQuery query)

@@ -5,6 +5,7 @@ public class LeaderboardManager : MonoBehaviour
 {
     public static LeaderboardManager Instance;
 
+    [SerializeField]
     private string leaderboardURL = "http://leaderboard.example/highscores";
 
     public ScoreItem[] Scores { get; private set; }

@@ -29,5 +29,6 @@ public class OwnAddManager : MonoBehaviour {
 
     public void CloseActiveAdd()
     {
+        addsList[lastActiveAddID].SetActive(false);
     }
 }

@@ -1,0 +1,11 @@
+/// <summary>
+/// What an item or a reward adds to.
+/// </summary>
+public enum Items
+{
+	Gold,
+	Health,
+	Attack,
+	Defence,
+	Experience
+}
