@@ -44,7 +44,8 @@ public static class Scenes
 		play.key = KeyCode.Return;
 		play.clickSound = new AudioClip { name = "Click" };
 		Label("Caption", play.transform, "Play");
-		var options = Add<OptionWindowController>("OptionsPanel");
+		Transform canvas = Obj("MenuCanvas", null, typeof(RectTransform)).transform;
+		var options = Add<OptionWindowController>("OptionsPanel", canvas);
 		Label("Caption", options.transform, "Options");
 		Add<NewAdManager>("NewAdManager");
 		ActivateRoots();

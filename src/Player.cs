@@ -19,6 +19,11 @@ public class Player : MonoBehaviour
 	/// </summary>
 	public DateTime watchedAd;
 
+	/// <summary>
+	/// Kept from the restored state, so a save never lowers it.
+	/// </summary>
+	private int mapLevelReached;
+
 	public PlayerState GetState()
 	{
 		return new PlayerState
@@ -31,7 +36,8 @@ public class Player : MonoBehaviour
 			SilverKeys = SilverKeys,
 			GreenKeys = GreenKeys,
 			BlueKeys = BlueKeys,
-			WatchedAd = watchedAd
+			WatchedAd = watchedAd,
+			MapLevelReached = mapLevelReached
 		};
 	}
 
@@ -46,5 +52,6 @@ public class Player : MonoBehaviour
 		GreenKeys = playerState.GreenKeys;
 		BlueKeys = playerState.BlueKeys;
 		watchedAd = playerState.WatchedAd;
+		mapLevelReached = playerState.MapLevelReached;
 	}
 }
