@@ -68,6 +68,13 @@ public abstract class GameTest : IDisposable
 
 	protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 	protected static bool Logged(string text) => Host.Log.Any(line => line != null && line.Contains(text));
+	protected static string[] Achievements()
+	{
+		string[] achievements = null;
+		Social.LoadAchievements(a => achievements = a.Select(x => x.id).ToArray());
+		return achievements;
+	}
+
 	protected static string[] Bubbles() => Host.Objects.Select(o => o.GetComponent<BubbleText>()).Where(b => b != null).Select(b => b.textMesh.text).ToArray();
 
 	public void Dispose() => Directory.Delete(folder, true);

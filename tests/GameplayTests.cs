@@ -25,9 +25,7 @@ public class GameplayTests : GameTest
 		AudioSource music = Global.instance.GetComponent<AudioSource>();
 		Assert.True(music.isPlaying);
 		Assert.Equal("Dungeon0", music.clip.name);
-		string[] achievements = null;
-		Social.LoadAchievements(a => achievements = a.Select(x => x.id).ToArray());
-		Assert.Contains("ACHIEVEMENT_BEGINNING_OF_JOURNEY_ID", achievements);
+		Assert.Contains("ACHIEVEMENT_BEGINNING_OF_JOURNEY_ID", Achievements());
 		Assert.True(Logged("Firebase event level_start(NewGame_Premium=0)"));
 	}
 
@@ -68,9 +66,7 @@ public class GameplayTests : GameTest
 
 		Assert.Equal(3, Game.map.GetState().Objects.Count);
 		Assert.False(Game.tutorialsController.movementTutorialWindow.isShowed);
-		string[] achievements = null;
-		Social.LoadAchievements(a => achievements = a.Select(x => x.id).ToArray());
-		Assert.Contains("ACHIEVEMENT_BEGINNING_OF_JOURNEY_ID", achievements);
+		Assert.Contains("ACHIEVEMENT_BEGINNING_OF_JOURNEY_ID", Achievements());
 	}
 
 	[Fact]

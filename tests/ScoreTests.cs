@@ -36,9 +36,7 @@ public class ScoreTests : GameTest
 		Assert.Equal(scores.OrderByDescending(s => s.score).Select(s => s.score), scores.Select(s => s.score));
 		Assert.True(Logged("Firebase event post_score(score=285)"));
 		Assert.True(Logged("Firebase event game_completed"));
-		string[] achievements = null;
-		Social.LoadAchievements(a => achievements = a.Select(x => x.id).ToArray());
-		Assert.Contains("ACHIEVEMENT_GAME_COMPLETE_ID", achievements);
+		Assert.Contains("ACHIEVEMENT_GAME_COMPLETE_ID", Achievements());
 
 		typeof(LeaderboardManager).GetField("leaderboardURL", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(LeaderboardManager.Instance, Scenes.Server.Url + "missing");
 		LeaderboardManager.Instance.GetBestScores();
