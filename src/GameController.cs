@@ -482,6 +482,7 @@ public class GameController : MonoBehaviour
 			if (userNick == string.Empty)
 				userNick = "Nameless";
 			highscore.username = userNick;
+			Global.instance.leaderboard.InsertItem(highscore, OnInsertItemCompleted);
 
 			LeaderboardManager.Instance.SendScore(highscore.score, (int)playTimeInSeconds);
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -13,6 +14,12 @@ public class ScoreTests : GameTest
 		return LeaderboardManager.Instance.Scores;
 	}
 
+	private Highscore LocalHighscore()
+	{
+		using (FileStream file = File.OpenRead(Path.Combine(folder, "localhighscore.dat")))
+			return (Highscore)Global.CreateSharpSerializer().Deserialize(file);
+	}
+
 	[Fact]
 	public void CompletedGamePostsItsScoreAndTheBestComeFirst()
 	{
@@ -23,10 +30,25 @@ public class ScoreTests : GameTest
 		Player.experience = 50;
 		Player.gold = 200;
 		GameController.userNick = "Ann \"the\" \\ Brave";
+		Leaderboard board = Global.instance.leaderboard;
+		board.QueryItemsByHighscore();
+		int rows = board.highscores.Count;
 		Game.GameCompleted("Battle Mage");
+		board.QueryItemsByHighscore();
+		Assert.Equal(rows, board.highscores.Count);
 		Game.GameCompleted("Vampires Lady");
+		Highscore row = Assert.Single(board.highscores, h => h.username == GameController.userNick);
+		Assert.NotNull(row.id);
+		Assert.Equal(285, row.score);
+		Assert.Equal(board.highscores.Select(h => h.score).OrderByDescending(s => s), board.highscores.Select(h => h.score));
+		Assert.Equal(row.id, LocalHighscore().id);
 		GameController.userNick = string.Empty;
 		Game.GameCompleted("Vampires Lady");
+		Assert.Equal(row.id, LocalHighscore().id);
+		Player.gold = 300;
+		Game.GameCompleted("Vampires Lady");
+		Assert.Equal("Nameless", LocalHighscore().username);
+		Assert.Equal(rows + 3, board.highscores.Count);
 
 		RunUntil(() => BestScores().Any(s => s.nick == "Nameless"));
 		LeaderboardManager.ScoreItem[] scores = BestScores();
