@@ -75,14 +75,14 @@ public static class Program
 	private static GameObject Find(string name) => GameObject.Find(name) ?? throw new ArgumentException("No active object named " + name);
 
 	/// <summary>
-	/// As a button's onClick: the public method on the object's components, with the argument as its
+	/// As a button's onClick: the public void method on the object's components, with the argument as its
 	/// parameter type; an object's name stands for its component of that type.
 	/// </summary>
 	private static void Click(GameObject target, string method, string argument)
 	{
 		foreach (Component component in target.GetComponents<Component>())
 		{
-			MethodInfo info = component.GetType().GetMethods().FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (argument == null ? 0 : 1));
+			MethodInfo info = component.GetType().GetMethods().FirstOrDefault(m => m.Name == method && m.ReturnType == typeof(void) && m.GetParameters().Length == (argument == null ? 0 : 1));
 			if (info == null)
 				continue;
 			Type type = info.GetParameters().FirstOrDefault()?.ParameterType;

@@ -155,7 +155,7 @@ public static class Scenes
 		Label("Caption", game.adButton.transform, "Watch an ad for 100 gold");
 		game.adButton2 = Obj("AdButton2", null);
 		Add<SpriteRenderer>("Tv", game.adButton2.transform);
-		game.noInternetText = Label("NoInternetText", canvas, "No internet connection");
+		(game.noInternetText = Label("NoInternetText", canvas, "No internet connection")).gameObject.SetActive(false);
 		game.waitForAdText = Label("WaitForAdText", canvas);
 		ActivateRoots();
 	}

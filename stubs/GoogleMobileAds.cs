@@ -25,8 +25,6 @@ namespace GoogleMobileAds.Api
 
 	public class Reward : EventArgs
 	{
-		public string Type { get; set; }
-		public double Amount { get; set; }
 	}
 
 	public abstract class Ad
@@ -90,7 +88,7 @@ namespace GoogleMobileAds.Api
 		protected override void Watched()
 		{
 			OnAdStarted?.Invoke(this, EventArgs.Empty);
-			OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+			OnAdRewarded?.Invoke(this, new Reward());
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Google Play Games sign-in service: a local user signs in, and the achievement progress
-// reported is kept for LoadAchievements.
+// Stand-in for the Google Play Games sign-in service: a local user signs in, and the achievements
+// reported are kept for LoadAchievements.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +25,7 @@ namespace GooglePlayGames
 {
 	public class PlayGamesPlatform : ISocialPlatform, ILocalUser
 	{
-		private readonly Dictionary<string, double> progress = new Dictionary<string, double>();
+		private readonly HashSet<string> achievements = new HashSet<string>();
 
 		public static bool DebugLogEnabled { get; set; }
 
@@ -44,23 +44,21 @@ namespace GooglePlayGames
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
 		{
-			this.progress[achievementID] = progress;
+			achievements.Add(achievementID);
 			callback(true);
 		}
 
 		public void LoadAchievements(Action<IAchievement[]> callback) =>
-			callback(progress.Select(p => (IAchievement)new Achievement(p.Key, p.Value)).ToArray());
+			callback(achievements.Select(id => (IAchievement)new Achievement(id)).ToArray());
 
 		private class Achievement : IAchievement
 		{
-			public Achievement(string id, double percentCompleted)
+			public Achievement(string id)
 			{
 				this.id = id;
-				this.percentCompleted = percentCompleted;
 			}
 
 			public string id { get; }
-			public double percentCompleted { get; }
 		}
 	}
 }

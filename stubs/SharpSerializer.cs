@@ -1,5 +1,5 @@
-// Stand-in for Polenter's SharpSerializer: it keeps the object's type and hands the work on to
-// Newtonsoft.Json, with BSON for the binary form.
+// Stand-in for Polenter's SharpSerializer in its binary form, the only one the game asks for: it keeps
+// the object's type and hands the work on to Newtonsoft.Json's BSON.
 using System;
 using System.IO;
 using Newtonsoft.Json;
@@ -10,22 +10,20 @@ namespace Polenter.Serialization
 	public class SharpSerializer
 	{
 		private static readonly JsonSerializer serializer = JsonSerializer.Create(new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All });
-		private readonly bool binary;
 
 		public SharpSerializer(bool binarySerialization)
 		{
-			binary = binarySerialization;
 		}
 
 		public void Serialize(object data, Stream stream)
 		{
-			using (JsonWriter writer = binary ? new BsonDataWriter(stream) : new JsonTextWriter(new StreamWriter(stream)))
+			using (var writer = new BsonDataWriter(stream))
 				serializer.Serialize(writer, data);
 		}
 
 		public object Deserialize(Stream stream)
 		{
-			using (JsonReader reader = binary ? new BsonDataReader(stream) { DateTimeKindHandling = DateTimeKind.Local } : new JsonTextReader(new StreamReader(stream)))
+			using (var reader = new BsonDataReader(stream) { DateTimeKindHandling = DateTimeKind.Local })
 				return serializer.Deserialize(reader);
 		}
 	}

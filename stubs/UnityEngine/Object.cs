@@ -100,8 +100,6 @@ namespace UnityEngine
 		public override string name { get => owner.name; set => owner.name = value; }
 
 		public T GetComponent<T>() => owner.GetComponent<T>();
-		public T[] GetComponents<T>() => owner.GetComponents<T>();
-		public T GetComponentInChildren<T>() => owner.GetComponentInChildren<T>();
 		public void SendMessage(string methodName, object value = null) => owner.SendMessage(methodName, value);
 	}
 

@@ -33,6 +33,5 @@ namespace UnityEngine.SocialPlatforms
 	public interface IAchievement
 	{
 		string id { get; }
-		double percentCompleted { get; }
 	}
 }
