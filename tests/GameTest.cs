@@ -42,6 +42,15 @@ public abstract class GameTest : IDisposable
 
 	protected string SaveFile(string name) => Path.Combine(folder, "SAVE_SLOT1_" + name + ".dat");
 
+	/// <summary>
+	/// Reads a file that the game wrote through Global.CreateSharpSerializer.
+	/// </summary>
+	protected static T Saved<T>(string path)
+	{
+		using (FileStream file = File.OpenRead(path))
+			return (T)Global.CreateSharpSerializer().Deserialize(file);
+	}
+
 	protected static void Run(int frames, float deltaTime = 0.1f)
 	{
 		for (int i = 0; i < frames; i++)

@@ -95,11 +95,8 @@ public class GameplayTests : GameTest
 		Assert.True(Game.GoToLevel(2));
 		Settle();
 		Assert.Equal(new Vector3(5f, -1f), Player.transform.position);
-		using (FileStream file = File.OpenRead(SaveFile("PLAYER")))
-		{
-			var saved = (PlayerState)Global.CreateSharpSerializer().Deserialize(file);
-			Assert.Equal(new[] { 2, 3 }, new[] { saved.ActualMapLevel, saved.MapLevelReached });
-		}
+		var saved = Saved<PlayerState>(SaveFile("PLAYER"));
+		Assert.Equal(new[] { 2, 3 }, new[] { saved.ActualMapLevel, saved.MapLevelReached });
 	}
 
 	[Fact]

@@ -14,11 +14,7 @@ public class ScoreTests : GameTest
 		return LeaderboardManager.Instance.Scores;
 	}
 
-	private Highscore LocalHighscore()
-	{
-		using (FileStream file = File.OpenRead(Path.Combine(folder, "localhighscore.dat")))
-			return (Highscore)Global.CreateSharpSerializer().Deserialize(file);
-	}
+	private Highscore LocalHighscore() => Saved<Highscore>(Path.Combine(folder, "localhighscore.dat"));
 
 	[Fact]
 	public void CompletedGamePostsItsScoreAndTheBestComeFirst()
