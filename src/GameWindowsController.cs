@@ -57,14 +57,14 @@ public class GameWindowsController : MonoBehaviour
     private void CheckUnlockedCards()
     {
         // A card shows only when its key exists and is 0, and is then set to 1, so each card
-        // appears once; a missing key never shows it.
+        // appears once; a missing key never shows it. One card a check, as one fade runs at a
+        // time: the queen card waits for the next scene start.
         if (PlayerPrefs.HasKey("sawKnightCard") && PlayerPrefs.GetInt("sawKnightCard") == 0)
         {
             ShowWindow(knightCardWindow);
             PlayerPrefs.SetInt("sawKnightCard", 1);
         }
-
-        if (PlayerPrefs.HasKey("sawQueenCard") && PlayerPrefs.GetInt("sawQueenCard") == 0)
+        else if (PlayerPrefs.HasKey("sawQueenCard") && PlayerPrefs.GetInt("sawQueenCard") == 0)
         {
             ShowWindow(queenCardWindow);
             PlayerPrefs.SetInt("sawQueenCard", 1);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -155,11 +156,19 @@ public class GameplayTests : GameTest
 	{
 		Open();
 		PlayerPrefs.SetInt("sawKnightCard", 0);
+		PlayerPrefs.SetInt("sawQueenCard", 0);
 		Run(25);
 
 		Assert.True(Game.gameWindowsController.knightCardWindow.isShowed);
 		Assert.False(Game.gameWindowsController.queenCardWindow.isShowed);
 		Assert.Equal(1, PlayerPrefs.GetInt("sawKnightCard"));
+		Assert.Equal(0, PlayerPrefs.GetInt("sawQueenCard"));
+
+		SceneManager.LoadScene("Gameplay");
+		Run(25);
+		Assert.True(Game.gameWindowsController.queenCardWindow.isShowed);
+		Assert.False(Game.gameWindowsController.knightCardWindow.isShowed);
+		Assert.Equal(1, PlayerPrefs.GetInt("sawQueenCard"));
 	}
 
 	[Fact]
