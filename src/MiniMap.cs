@@ -220,9 +220,9 @@ public class MiniMap : MonoBehaviour
             {
                 if (map.resourceNames[x, y].StartsWith("key"))
                 {
-                    // If a wall or door tile is at this cell, that tile is reused and restyled,
-                    // and it is also stored in objects.
-                    GameObject go = tiles[x, y] ?? Instantiate(miniMapTilePrefab);
+                    // Each object gets a tile of its own, so clearing objects leaves the static
+                    // tile at this cell in place.
+                    GameObject go = Instantiate(miniMapTilePrefab);
                     go.transform.SetParent(transform);
                     RectTransform rectTransform = go.GetComponent<RectTransform>();
                     // The sprite is found by matching the resource name; with no match,
@@ -256,7 +256,7 @@ public class MiniMap : MonoBehaviour
             {
                 if (map.resourceNames[x, y].StartsWith("inv"))
                 {
-                    GameObject go = tiles[x, y] ?? Instantiate(miniMapTilePrefab);
+                    GameObject go = Instantiate(miniMapTilePrefab);
                     go.transform.SetParent(transform);
                     RectTransform rectTransform = go.GetComponent<RectTransform>();
                     go.GetComponent<Image>().sprite = inventorySprites.FirstOrDefault(inv => inv.name == map.resourceNames[x, y]);
@@ -286,19 +286,18 @@ public class MiniMap : MonoBehaviour
 
             if (resource != null)
             {
-                // Enemies are matched on the state object's own name, but the sprite and name come
-                // from map.resourceNames at that cell.
+                // Enemies are matched, drawn and named on the state object's own name.
                 if (resource.Name.StartsWith("enemy"))
                 {
-                    GameObject go = tiles[x, y] ?? Instantiate(miniMapTilePrefab);
+                    GameObject go = Instantiate(miniMapTilePrefab);
                     go.transform.SetParent(transform);
                     RectTransform rectTransform = go.GetComponent<RectTransform>();
-                    go.GetComponent<Image>().sprite = enemySprites.FirstOrDefault(enemy => enemy.name == map.resourceNames[x, y]);
+                    go.GetComponent<Image>().sprite = enemySprites.FirstOrDefault(enemy => enemy.name == resource.Name);
                     go.GetComponent<Image>().color = Color.white;
                     rectTransform.anchoredPosition = new Vector2((rectTransform.sizeDelta.x * x) - _xOffset,
                         (rectTransform.sizeDelta.y * -y) + _yOffset);
                     go.transform.localScale = Vector3.one;
-                    go.name = map.resourceNames[x, y];
+                    go.name = resource.Name;
                     objects[x, y] = go;
                 }
             }
@@ -306,8 +305,7 @@ public class MiniMap : MonoBehaviour
     }
 
     /// <summary>
-    /// Destroys the objects but leaves the references in the array, so later ?? reuse checks see
-    /// destroyed objects.
+    /// Destroys the objects but leaves the references in the array; the static tiles stay.
     /// </summary>
     private void ClearAllObjects()
     {

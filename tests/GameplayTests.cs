@@ -193,6 +193,14 @@ public class GameplayTests : GameTest
 		Run(1);
 		Assert.DoesNotContain("key_blue", Tiles());
 		Assert.Contains("enemy_slime", Tiles());
+
+		// An enemy on the door's cell: the door tile survives two updates.
+		Game.map.GetState().Objects.Add(new MapState.MapObject { Name = "enemy_bat", PositionX = 3, PositionY = 2 });
+		miniMap.UpdateMiniMap();
+		Run(1);
+		miniMap.UpdateMiniMap();
+		Run(1);
+		Assert.Contains("miniMapDoors", Tiles());
 	}
 
 	[Fact]
