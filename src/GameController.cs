@@ -114,8 +114,12 @@ public class GameController : MonoBehaviour
 					Global.ReportAchievement("ACHIEVEMENT_BEGINNING_OF_JOURNEY_ID");
 				map.LoadLevel(levelToLoad, true);													
 			}	
-			// Restoring a game puts the player at the saved position, not at a spawn point.
-			SpawnPlayer(playerState);
+			// Restoring a game puts the player at the saved position, not at a spawn point; a slot
+			// without a player file spawns at the level's spawn point.
+			if (playerState != null)
+				SpawnPlayer(playerState);
+			else
+				SpawnPlayer();
 			RestorePlayerStates(playerState);
 			if(mapState == null)
 				tutorialsController.OpenMovementTutorialWindow();

@@ -56,7 +56,7 @@ public class GameplayTests : GameTest
 	}
 
 	[Fact]
-	public void ContinueWithoutTheLevelsMapBuildsItFresh()
+	public void ContinueWithoutASavedMapOrPlayerBuildsThemFresh()
 	{
 		StartGame();
 		Settle();
@@ -68,6 +68,11 @@ public class GameplayTests : GameTest
 		Assert.Equal(3, Game.map.GetState().Objects.Count);
 		Assert.False(Game.tutorialsController.movementTutorialWindow.isShowed);
 		Assert.Contains("ACHIEVEMENT_BEGINNING_OF_JOURNEY_ID", Achievements());
+
+		File.Delete(SaveFile("PLAYER"));
+		StartGame(continueGame: true);
+		Assert.Equal(new Vector3(1f, -1f), Player.transform.position);
+		Assert.Same(Player, Game.battleController.player);
 	}
 
 	[Fact]
