@@ -9,6 +9,7 @@ public class MusicController : MonoBehaviour
 
 	private AudioSource audioSource;
 	private bool isFading;
+	private bool fadingOut;
 
 	public void Start()
 	{
@@ -68,7 +69,9 @@ public class MusicController : MonoBehaviour
 	private IEnumerator FadeIn()
 	{
 		audioSource.Play();
-		while(audioSource.volume < 1f)
+		fadingOut = false;
+		// Ends early once a fade-out starts, so the two never hold the volume between them.
+		while(audioSource.volume < 1f && !fadingOut)
 		{
 			// Volume rises by deltaTime over fadeTimeInSeconds, reaching full in about that time;
 			// a zero fade time makes the step infinite.
@@ -79,6 +82,7 @@ public class MusicController : MonoBehaviour
 
 	private IEnumerator FadeOut()
 	{
+		fadingOut = true;
 		while (audioSource.volume > 0f)
 		{
 			audioSource.volume -= Time.deltaTime / fadeTimeInSeconds;
