@@ -335,7 +335,7 @@ public class GameController : MonoBehaviour
 		// Each slot keeps one map file per level, for example SAVE_SLOT1_L3.dat for level 3.
 		if (File.Exists(Application.persistentDataPath + "/" + saveSlot + "_L" + level + ".dat"))
 		{
-			var file = File.Open(Application.persistentDataPath + "/" + saveSlot + "_L" + level + ".dat", FileMode.Open);
+			using var file = File.Open(Application.persistentDataPath + "/" + saveSlot + "_L" + level + ".dat", FileMode.Open);
 			var serializer = Global.CreateSharpSerializer();			
 			MapState mapState = serializer.Deserialize(file) as MapState;
 			file.Close();
@@ -356,7 +356,7 @@ public class GameController : MonoBehaviour
 	{
 		if (File.Exists(Application.persistentDataPath + "/" + saveSlot + "_PLAYER.dat"))
 		{
-			var file = File.Open(Application.persistentDataPath + "/" + saveSlot + "_PLAYER.dat", FileMode.Open);         
+			using var file = File.Open(Application.persistentDataPath + "/" + saveSlot + "_PLAYER.dat", FileMode.Open);         
 			var serializer = Global.CreateSharpSerializer();
 			PlayerState playerState = (PlayerState)serializer.Deserialize(file);
 			file.Close();		   
@@ -533,7 +533,7 @@ public class GameController : MonoBehaviour
 	{
 		if (File.Exists(persistentPath + "/localhighscore.dat"))
 		{
-			var file = File.Open(persistentPath + "/localhighscore.dat", FileMode.Open);
+			using var file = File.Open(persistentPath + "/localhighscore.dat", FileMode.Open);
 			var serializer = Global.CreateSharpSerializer();
 			Highscore h = (Highscore)serializer.Deserialize(file);
 			file.Close();

@@ -90,14 +90,14 @@ public class LeaderboardManager : MonoBehaviour
         byte[] postData = System.Text.Encoding.UTF8.GetBytes(data);
 
         // Post it
-        WWW www = new WWW(leaderboardURL, postData);
+        using WWW www = new WWW(leaderboardURL, postData);
         yield return www;
     }
 
     IEnumerator GetBestScoresCoroutine()
     {
         // Get data from the server
-        WWW www = new WWW(leaderboardURL);
+        using WWW www = new WWW(leaderboardURL);
         yield return www;
 
         // Parsing happens only when there is no error, and any exception leaves Scores null.

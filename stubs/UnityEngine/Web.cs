@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		private static readonly HttpClient client = new HttpClient();
 		private readonly Task request;
@@ -24,6 +24,13 @@ namespace UnityEngine
 		public bool isDone => request.IsCompleted;
 		public string error { get; private set; }
 		public string text { get; private set; }
+
+		/// <summary>
+		/// Nothing native is held here; the answer was read in full when it came.
+		/// </summary>
+		public void Dispose()
+		{
+		}
 
 		private async Task Fetch(string url, byte[] postData)
 		{
