@@ -152,10 +152,10 @@ public class GameController : MonoBehaviour
             }
 
 			// Each bonus is granted once, on a fresh level 0 only.
-			if (levelToLoad == 0 && mapState == null && SomethingFor.IsLiked())
+			if (levelToLoad == 0 && mapState == null && LikeAndRateFlags.IsLiked())
 				player.gold += 250;
 
-            if (levelToLoad == 0 && mapState == null && SomethingFor.IsRated())
+            if (levelToLoad == 0 && mapState == null && LikeAndRateFlags.IsRated())
                 player.gold += 250;
 
             battleController.Initialize();

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Whether the player liked or rated the game, kept as PlayerPrefs flags (1 = yes).
 /// </summary>
-public static class SomethingFor
+public static class LikeAndRateFlags
 {
 	public static bool IsLiked()
 	{
