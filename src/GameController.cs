@@ -61,16 +61,16 @@ public class GameController : MonoBehaviour
         {
 			FirebaseAnalytics.LogEvent(
 				FirebaseAnalytics.EventSelectContent,
-				new Parameter(FirebaseAnalytics.EventLevelStart, (long)levelToLoad),
-				new Parameter("Level_Loaded", (long)levelToLoad),
-				new Parameter("SilverKey", (long)state.SilverKeys),
-				new Parameter("GreenKey", (long)state.GreenKeys),
-				new Parameter("BlueKey", (long)state.BlueKeys),
-				new Parameter("Attack", (long)state.Attack),
-				new Parameter("Defense", (long)state.Defense),
-				new Parameter("Experience", (long)state.Experience),
-				new Parameter("Gold", (long)state.Gold),
-				new Parameter("Health", (long)state.Health),
+				new Parameter(FirebaseAnalytics.EventLevelStart, levelToLoad),
+				new Parameter("Level_Loaded", levelToLoad),
+				new Parameter("SilverKey", state.SilverKeys),
+				new Parameter("GreenKey", state.GreenKeys),
+				new Parameter("BlueKey", state.BlueKeys),
+				new Parameter("Attack", state.Attack),
+				new Parameter("Defense", state.Defense),
+				new Parameter("Experience", state.Experience),
+				new Parameter("Gold", state.Gold),
+				new Parameter("Health", state.Health),
 				new Parameter("Version", version)
 			);
 
@@ -301,15 +301,15 @@ public class GameController : MonoBehaviour
 	private void SpawnPlayer()
 	{
 		if(spawnPoint == "out")
-			player = (Player)Instantiate(playerPrefab, map.spawnPointOut, Quaternion.identity);
+			player = Instantiate(playerPrefab, map.spawnPointOut, Quaternion.identity);
 		else
-			player = (Player) Instantiate(playerPrefab, map.spawnPointIn, Quaternion.identity);
+			player = Instantiate(playerPrefab, map.spawnPointIn, Quaternion.identity);
 		LoadPlayer();
 	}
 
 	private void SpawnPlayer(PlayerState playerState)
 	{		
-		player = (Player)Instantiate(playerPrefab, new Vector3(playerState.PositionX, playerState.PositionY), Quaternion.identity);
+		player = Instantiate(playerPrefab, new Vector3(playerState.PositionX, playerState.PositionY), Quaternion.identity);
 	}
 
 	private void LoadPlayer()

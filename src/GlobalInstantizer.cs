@@ -11,7 +11,7 @@ public class GlobalInstantizer : MonoBehaviour {
 	void Awake () {
 		GameAnalytics.Initialize();
 		if (Global.instance == null) {
-			Transform inst = Global.Instantiate (globalPrefab) as Transform;
+			Transform inst = Global.Instantiate (globalPrefab);
 			Global.DontDestroyOnLoad (inst);
 		}
 		Global.Destroy (gameObject);
