@@ -40,9 +40,7 @@ public class Global : MonoBehaviour {
 
     public static SharpSerializer CreateSharpSerializer() {
 		// Passing true selects SharpSerializer's binary format.
-		var serializer = new SharpSerializer(true);
-
-		return serializer;
+		return new SharpSerializer(true);
 	}
 
 	void Start () {

@@ -171,9 +171,7 @@ public class Leaderboard : MonoBehaviour {
 			
 			Debug.Log("OnInsertItemCompleted: " + response.Data);
 
-			Highscore resultItem = response.Data;
-
-			_score = resultItem;
+			_score = response.Data;
 		} else {
 			Debug.Log("Error Status:" + response.StatusCode + 
 			          " Uri: " + response.ResponseUri);			
@@ -199,13 +197,7 @@ public class Leaderboard : MonoBehaviour {
 			filter = string.Format ("time gt {0}", score.time);
 		}
 
-        string orderby = "score desc";
-
-        string top = "101";
-
-        CustomQuery query = new CustomQuery(filter, orderby, top);
-		
-		QueryItems (query, callback);
+		QueryItems (new CustomQuery(filter, "score desc", "101"), callback);
 	}
 
 	public void SetNewScore(Highscore score){
