@@ -426,7 +426,7 @@ public class GameController : MonoBehaviour
 	public bool CanPlayerMove()
 	{
 		// Movement is allowed only while the fader is Normal, never during a fade.
-		return Global.instance.fader.state == FadeInOut.State.Normal ? true : false;
+		return Global.instance.fader.state == FadeInOut.State.Normal;
 	}
 
 	public void OpenShopWindow()
@@ -503,7 +503,7 @@ public class GameController : MonoBehaviour
 
 	private void OnInsertItemCompleted(IRestResponse<Highscore> response)
 	{
-		if ((int)response.StatusCode == 201)
+		if (response.StatusCode == System.Net.HttpStatusCode.Created)
 		{
 			Debug.Log("OnInsertItemCompleted: " + response.Data);
 			Highscore highscore = response.Data;
