@@ -203,7 +203,7 @@ public class GameController : MonoBehaviour
 			else
 			{
 				adButton.interactable = true;
-                adButton2.GetComponentInChildren<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
+                adButton2.GetComponentInChildren<SpriteRenderer>().color = Color.white;
                 noInternetText.gameObject.SetActive(false);
 			}
 		}
